@@ -1,0 +1,51 @@
+using System;
+using System.Reflection.Emit;
+using System.Runtime.ExceptionServices;
+
+#pragma warning disable
+public partial class BoxedValues
+{
+    private sealed partial class IntPtrValue : AccessorBase
+    {
+        private StackItem inner;
+        private IntPtr address;
+
+        /// <summary>
+        /// The copy keeps only the address; inner is not passed to the new instance.
+        /// </summary>
+        public override StackItem Duplicate()
+        {
+            return new IntPtrValue(this.address);
+        }
+
+        /// <summary>
+        /// Widens or narrows to the native word size; ToInt32 throws OverflowException if the
+        /// address does not fit in 32 bits.
+        /// </summary>
+        private static StackItem FromIntPtr(IntPtr lpAddress)
+        {
+            if (IntPtr.Size == 4)
+            {
+                var value = lpAddress.ToInt32();
+                return new Int32Value(value);
+            }
+
+            var type = lpAddress.ToInt64();
+            return new Int64Value(type);
+        }
+
+        /// <summary>
+        /// Reads go through inner, not through address.
+        /// </summary>
+        public override byte ToByte()
+        {
+            return inner.ToByte();
+        }
+
+        public override UIntPtr ReadNativeUInt()
+        {
+            return this.inner.ToUIntPtr();
+        }
+    }
+}
+#pragma warning restore

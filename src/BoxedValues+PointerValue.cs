@@ -1,0 +1,102 @@
+using System;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.ExceptionServices;
+
+#pragma warning disable
+public partial class BoxedValues
+{
+    private sealed unsafe partial class PointerValue : AccessorBase
+    {
+        /// <summary>
+        /// Adds two stack items where at least one is a PointerValue; the result keeps that
+        /// operand's pointer type.
+        /// </summary>
+        public static unsafe StackItem AddPointers(StackItem to1, StackItem to2, bool detectOverflow, bool @unsigned)
+        {
+            // If to1 is not a PointerValue, to2 must be one, or the cast throws
+            // InvalidCastException.
+            var from1 = to1 as PointerValue ?? (PointerValue)to2;
+            IntPtr result;
+
+            // A UInt32 type code selects 32-bit arithmetic; every other code adds in 64 bits.
+            if (from1.GetTypeCode() == System.TypeCode.UInt32)
+            {
+                int sum;
+                if (@unsigned == true)
+                {
+                    var value1 = to1.ToUInt32();
+                    var value2 = to2.ToUInt32();
+                    // With detectOverflow the unsigned sum throws OverflowException past
+                    // uint.MaxValue, e.g. 0xFFFFFFFF + 1; otherwise it wraps to 0. The cast to int
+                    // only reinterprets the bits.
+                    sum = unchecked((int)(detectOverflow ? checked(value1 + value2) : value1 + value2));
+                }
+                else
+                {
+                    var value1 = to1.ToInt322();
+                    var value2 = to2.ToInt322();
+                    // Signed overflow throws only when detectOverflow is set; otherwise
+                    // int.MaxValue + 1 wraps to int.MinValue.
+                    sum = detectOverflow ? checked(value1 + value2) : unchecked(value1 + value2);
+                }
+                result = new IntPtr(sum);
+            }
+            else
+            {
+                long sum;
+                if (@unsigned == true)
+                {
+                    var value1 = to1.ToUInt64();
+                    var value2 = to2.ToUInt64();
+                    // As in the 32-bit branch, the unsigned 64-bit sum is checked only on request,
+                    // and the cast to long keeps the bit pattern.
+                    sum = unchecked((long)(detectOverflow ? checked(value1 + value2) : value1 + value2));
+                }
+                else
+                {
+                    var value1 = to1.ToInt642();
+                    var value2 = to2.ToInt642();
+                    sum = detectOverflow ? checked(value1 + value2) : unchecked(value1 + value2);
+                }
+                result = new IntPtr(sum);
+            }
+
+            // The sum is boxed again as a Pointer of the source operand's type.
+            return new PointerValue(Pointer.Box(result.ToPointer(), from1.GetSystemType()), from1.GetSystemType());
+        }
+
+        public override ulong ToUInt64()
+        {
+            return innerValue.ToUInt64();
+        }
+
+        /// <summary>
+        /// The copy shares the same boxed pointer and type; the address is copied, not the memory
+        /// it points to.
+        /// </summary>
+        public override StackItem Duplicate()
+        {
+            return new PointerValue(this.boxedValue, this.valueType);
+        }
+
+        /// <summary>
+        /// A null pointer becomes address zero. The result width follows the process bitness:
+        /// Int32Value under 32-bit, Int64Value otherwise.
+        /// </summary>
+        private static StackItem FromObject(object pointer)
+        {
+            var ptr = pointer == null ? IntPtr.Zero : new IntPtr(Pointer.Unbox(pointer));
+
+            if (IntPtr.Size == 4)
+            {
+                var value = ptr.ToInt32();
+                return new Int32Value(value);
+            }
+
+            var value0 = ptr.ToInt64();
+            return new Int64Value(value0);
+        }
+    }
+}
+#pragma warning restore
