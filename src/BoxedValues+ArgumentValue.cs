@@ -10,6 +10,11 @@ public partial class BoxedValues
     {
         private StackItem inner;
 
+        public ArgumentValue(StackItem inner)
+        {
+            this.inner = inner;
+        }
+
         public override Type GetSystemType()
         {
             return inner.GetSystemType();

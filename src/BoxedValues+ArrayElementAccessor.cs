@@ -11,6 +11,12 @@ public partial class BoxedValues
         private int index;
         private Array array;
 
+        public ArrayElementAccessor(Array array, int index)
+        {
+            this.array = array;
+            this.index = index;
+        }
+
         public override StackItem Duplicate()
         {
             return new ArrayElementAccessor(this.array, this.index);

@@ -10,6 +10,11 @@ public partial class BoxedValues
     {
         private Object boxed;
 
+        public BoxedValue(object boxed)
+        {
+            this.SetObject(boxed);
+        }
+
         /// <summary>
         /// Holds a boxed struct, or null.
         /// </summary>

@@ -14,6 +14,12 @@ public partial class BoxedValues
         private StackItem first;
         private StackItem second;
 
+        public DeferredValue(StackItem second, StackItem first)
+        {
+            this.second = second;
+            this.first = first;
+        }
+
         public override Type GetSystemType()
         {
             return this.second.GetSystemType();
@@ -37,8 +43,7 @@ public partial class BoxedValues
         }
 
         /// <summary>
-        /// The copy is built with second before first. The constructor is not shown, so check which
-        /// field each argument fills.
+        /// The copy is built with second before first, the order that the constructor takes.
         /// </summary>
         public override StackItem Duplicate()
         {

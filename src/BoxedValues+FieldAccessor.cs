@@ -12,6 +12,12 @@ public partial class BoxedValues
         private StackItem owner;
         private FieldInfo field;
 
+        public FieldAccessor(FieldInfo field, StackItem owner)
+        {
+            this.field = field;
+            this.owner = owner;
+        }
+
         /// <summary>
         /// A field read through a pointer to a struct marshals the struct from native memory first.
         /// Otherwise the owner's object is read directly.

@@ -10,6 +10,17 @@ public partial class BoxedValues
         private StackItem inner;
         private IntPtr address;
 
+        public IntPtrValue(IntPtr address)
+        {
+            this.address = address;
+            this.inner = FromIntPtr(address);
+        }
+
+        public override object GetObject()
+        {
+            return this.inner.GetObject();
+        }
+
         /// <summary>
         /// The copy keeps only the address; inner is not passed to the new instance.
         /// </summary>

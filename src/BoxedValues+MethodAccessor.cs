@@ -10,6 +10,11 @@ public partial class BoxedValues
     {
         private MethodBase method;
 
+        public MethodAccessor(MethodBase method)
+        {
+            this.method = method;
+        }
+
         public override void SetObject(object obj)
         {
             this.method = (MethodBase)obj;

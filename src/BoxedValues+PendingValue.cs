@@ -15,6 +15,11 @@ public partial class BoxedValues
     {
         private StackItem wrapped;
 
+        public PendingValue(StackItem wrapped)
+        {
+            this.wrapped = wrapped;
+        }
+
         public override void SetField(FieldInfo fieldInfo, object value)
         {
             // Barrier first, so writes made earlier cannot be reordered past this store.

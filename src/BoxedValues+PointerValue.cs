@@ -8,6 +8,35 @@ public partial class BoxedValues
 {
     private sealed unsafe partial class PointerValue : AccessorBase
     {
+        private object boxedValue;
+        private Type valueType;
+        private StackItem innerValue;
+
+        public PointerValue(object boxedValue, Type valueType)
+        {
+            this.boxedValue = boxedValue;
+            this.valueType = valueType;
+            this.innerValue = FromObject(boxedValue);
+        }
+
+        public override object GetObject()
+        {
+            return this.boxedValue;
+        }
+
+        public override Type GetSystemType()
+        {
+            return this.valueType;
+        }
+
+        /// <summary>
+        /// Reads the address through innerValue, as ToUInt64 does.
+        /// </summary>
+        public override long ToInt642()
+        {
+            return innerValue.ToInt642();
+        }
+
         /// <summary>
         /// Adds two stack items where at least one is a PointerValue; the result keeps that
         /// operand's pointer type.
