@@ -6,7 +6,7 @@ using System.Runtime.ExceptionServices;
 public partial class BoxedValues
 {
     /// <summary>
-    /// Holds a int. The integral conversions are unchecked casts that keep the bit pattern.
+    /// Holds an int. The integral conversions are unchecked casts that keep the bit pattern.
     /// </summary>
     private sealed class Int32Value : AccessorBase
     {
