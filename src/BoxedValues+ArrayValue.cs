@@ -33,8 +33,7 @@ public partial class BoxedValues
         /// </summary>
         public override StackItem Duplicate()
         {
-            var array = new ArrayValue(this.array);
-            return array;
+            return new ArrayValue(this.array);
         }
 
         public ArrayValue(Array array)

@@ -33,16 +33,14 @@ public partial class BoxedValues
         /// Widens or narrows to the native word size; ToInt32 throws OverflowException if the
         /// address does not fit in 32 bits.
         /// </summary>
-        private static StackItem FromIntPtr(IntPtr lpAddress)
+        private static StackItem FromIntPtr(IntPtr address)
         {
             if (IntPtr.Size == 4)
             {
-                var value = lpAddress.ToInt32();
-                return new Int32Value(value);
+                return new Int32Value(address.ToInt32());
             }
 
-            var type = lpAddress.ToInt64();
-            return new Int64Value(type);
+            return new Int64Value(address.ToInt64());
         }
 
         /// <summary>

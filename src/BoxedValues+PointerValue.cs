@@ -119,12 +119,10 @@ public partial class BoxedValues
 
             if (IntPtr.Size == 4)
             {
-                var value = ptr.ToInt32();
-                return new Int32Value(value);
+                return new Int32Value(ptr.ToInt32());
             }
 
-            var value0 = ptr.ToInt64();
-            return new Int64Value(value0);
+            return new Int64Value(ptr.ToInt64());
         }
     }
 }
