@@ -41,21 +41,21 @@ public partial class BoxedValues
         /// Adds two stack items where at least one is a PointerValue; the result keeps that
         /// operand's pointer type.
         /// </summary>
-        public static unsafe StackItem AddPointers(StackItem to1, StackItem to2, bool detectOverflow, bool @unsigned)
+        public static unsafe StackItem AddPointers(StackItem left, StackItem right, bool detectOverflow, bool @unsigned)
         {
-            // If to1 is not a PointerValue, to2 must be one, or the cast throws
+            // If left is not a PointerValue, right must be one, or the cast throws
             // InvalidCastException.
-            var from1 = to1 as PointerValue ?? (PointerValue)to2;
+            var pointer = left as PointerValue ?? (PointerValue)right;
             IntPtr result;
 
             // A UInt32 type code selects 32-bit arithmetic; every other code adds in 64 bits.
-            if (from1.GetTypeCode() == System.TypeCode.UInt32)
+            if (pointer.GetTypeCode() == System.TypeCode.UInt32)
             {
                 int sum;
-                if (@unsigned == true)
+                if (@unsigned)
                 {
-                    var value1 = to1.ToUInt32();
-                    var value2 = to2.ToUInt32();
+                    var value1 = left.ToUInt32();
+                    var value2 = right.ToUInt32();
                     // With detectOverflow the unsigned sum throws OverflowException past
                     // uint.MaxValue, e.g. 0xFFFFFFFF + 1; otherwise it wraps to 0. The cast to int
                     // only reinterprets the bits.
@@ -63,8 +63,8 @@ public partial class BoxedValues
                 }
                 else
                 {
-                    var value1 = to1.ToInt322();
-                    var value2 = to2.ToInt322();
+                    var value1 = left.ToInt322();
+                    var value2 = right.ToInt322();
                     // Signed overflow throws only when detectOverflow is set; otherwise
                     // int.MaxValue + 1 wraps to int.MinValue.
                     sum = detectOverflow ? checked(value1 + value2) : unchecked(value1 + value2);
@@ -74,25 +74,25 @@ public partial class BoxedValues
             else
             {
                 long sum;
-                if (@unsigned == true)
+                if (@unsigned)
                 {
-                    var value1 = to1.ToUInt64();
-                    var value2 = to2.ToUInt64();
+                    var value1 = left.ToUInt64();
+                    var value2 = right.ToUInt64();
                     // As in the 32-bit branch, the unsigned 64-bit sum is checked only on request,
                     // and the cast to long keeps the bit pattern.
                     sum = unchecked((long)(detectOverflow ? checked(value1 + value2) : value1 + value2));
                 }
                 else
                 {
-                    var value1 = to1.ToInt642();
-                    var value2 = to2.ToInt642();
+                    var value1 = left.ToInt642();
+                    var value2 = right.ToInt642();
                     sum = detectOverflow ? checked(value1 + value2) : unchecked(value1 + value2);
                 }
                 result = new IntPtr(sum);
             }
 
             // The sum is boxed again as a Pointer of the source operand's type.
-            return new PointerValue(Pointer.Box(result.ToPointer(), from1.GetSystemType()), from1.GetSystemType());
+            return new PointerValue(Pointer.Box(result.ToPointer(), pointer.GetSystemType()), pointer.GetSystemType());
         }
 
         public override ulong ToUInt64()

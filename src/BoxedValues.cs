@@ -67,9 +67,9 @@ public partial class BoxedValues
         return new PointerValue(boxedValue, valueType);
     }
 
-    public static StackItem AddPointers(StackItem to1, StackItem to2, bool detectOverflow, bool @unsigned)
+    public static StackItem AddPointers(StackItem left, StackItem right, bool detectOverflow, bool @unsigned)
     {
-        return PointerValue.AddPointers(to1, to2, detectOverflow, @unsigned);
+        return PointerValue.AddPointers(left, right, detectOverflow, @unsigned);
     }
 }
 #pragma warning restore
