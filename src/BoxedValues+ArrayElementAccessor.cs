@@ -85,13 +85,13 @@ public partial class BoxedValues
         /// </summary>
         public override void SetField(FieldInfo fieldInfo, object value)
         {
-            var value1 = GetObject();
-            fieldInfo.SetValue(value1, value);
+            var element = GetObject();
+            fieldInfo.SetValue(element, value);
 
             // A reference-type element was changed in place, so no store back is needed.
-            if (value1 as ValueType != null)
+            if (element is ValueType)
             {
-                this.SetObject(value1);
+                this.SetObject(element);
             }
         }
 
