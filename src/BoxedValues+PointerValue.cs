@@ -9,13 +9,13 @@ public partial class BoxedValues
     private sealed unsafe partial class PointerValue : AccessorBase
     {
         private object boxedValue;
-        private Type valueType;
+        private Type pointerType;
         private StackItem innerValue;
 
-        public PointerValue(object boxedValue, Type valueType)
+        public PointerValue(object boxedValue, Type pointerType)
         {
             this.boxedValue = boxedValue;
-            this.valueType = valueType;
+            this.pointerType = pointerType;
             this.innerValue = FromObject(boxedValue);
         }
 
@@ -26,7 +26,7 @@ public partial class BoxedValues
 
         public override Type GetSystemType()
         {
-            return this.valueType;
+            return this.pointerType;
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ public partial class BoxedValues
         /// </summary>
         public override StackItem Duplicate()
         {
-            return new PointerValue(this.boxedValue, this.valueType);
+            return new PointerValue(this.boxedValue, this.pointerType);
         }
 
         /// <summary>

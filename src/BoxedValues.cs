@@ -62,9 +62,9 @@ public partial class BoxedValues
         return new PendingValue(wrapped);
     }
 
-    public static StackItem CreatePointerValue(object boxedValue, Type valueType)
+    public static StackItem CreatePointerValue(object boxedValue, Type pointerType)
     {
-        return new PointerValue(boxedValue, valueType);
+        return new PointerValue(boxedValue, pointerType);
     }
 
     public static StackItem AddPointers(StackItem left, StackItem right, bool detectOverflow, bool @unsigned)
